@@ -2,6 +2,16 @@ using System;
 using UnityEngine;
 
 /// <summary>
+/// Which parts a weapon hits: every part, the hit part and its neighbours, or the hit part alone.
+/// </summary>
+public enum DamageArea
+{
+    DamageArea_All,
+    DamageArea_Area,
+    DamageArea_Single
+}
+
+/// <summary>
 /// Settings for one weapon; WarShip.TakeDamage reads it by index from DataManager.DamageDatas.
 /// </summary>
 [Serializable]

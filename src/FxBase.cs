@@ -56,22 +56,17 @@ public class FxBase : MonoBehaviour
 
     public virtual void Awake()
     {
-        // Particle data is only gathered for delayed hiding; with needDelayHide off,
-        // particleSystems stays null and real-time mode would fail in Update.
-        if (needDelayHide)
+        // Particle data serves delayed hiding and real-time stepping alike.
+        // Get-Launch-Values
+        particleSystems = GetComponentsInChildren<ParticleSystem>();
+        emissionModules = new ParticleSystem.EmissionModule[particleSystems.Length];
+        for (int i = 0; i < particleSystems.Length; i++)
         {
-            // Get-Launch-Values
-            particleSystems = GetComponentsInChildren<ParticleSystem>();
-            emissionModules = new ParticleSystem.EmissionModule[particleSystems.Length];
-            for (int i = 0; i < particleSystems.Length; i++)
-            {
-                // Only the constant start lifetime is read, so curve or random lifetimes count by
-                // their constant value.
-                maxFxLifeTime = Mathf.Max(particleSystems[i].main.startLifetime.constant, maxFxLifeTime);
-                emissionModules[i] = particleSystems[i].emission;
-                haveParticleSystems = true;
-            }
-
+            // Only the constant start lifetime is read, so curve or random lifetimes count by
+            // their constant value.
+            maxFxLifeTime = Mathf.Max(particleSystems[i].main.startLifetime.constant, maxFxLifeTime);
+            emissionModules[i] = particleSystems[i].emission;
+            haveParticleSystems = true;
         }
     }
 
@@ -204,9 +199,9 @@ protected virtual void OnSpawn()
                     onDelay?.Invoke();
                 }
 
-                // This branch keeps calling OnHide on each frame once lifeTime has passed,
-                // starting the hide coroutine again each time.
-                if (Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime)
+                // Hides once when lifeTime has passed; Update then ends the effect after the hide
+                // delay.
+                if (!isHiding && Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime)
                 {
                     OnHide();
                 }

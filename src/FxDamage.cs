@@ -14,8 +14,8 @@ public enum DamageMode
 public class FxDamage : FxBase
 {
     /// <summary>
-    /// Replaces the base spawn entirely: param[0] is a DamageMode, not a position, and loop timers
-    /// and emission are not reset.
+    /// Replaces the base spawn: param[0] is a DamageMode, not a position, and loop timers are not
+    /// reset.
     /// </summary>
     public override void OnSpawn(params object[] param)
     {
@@ -57,6 +57,7 @@ public class FxDamage : FxBase
             default: break;
         }
 
+        OnSpawn();
     }
 
   

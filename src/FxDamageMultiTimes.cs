@@ -57,6 +57,8 @@ public class FxDamageMultiTimes : FxBase
                 }
             default: break;
         }
+
+        OnSpawn();
     }
 
     // Update is called once per frame

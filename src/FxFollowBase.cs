@@ -10,6 +10,11 @@ public class FxFollowBase : FxBase
     public override void OnSpawn(params object[] param)
     {
         lifeTimer = lifeTime;
+        if (delayAction)
+        {
+            delayActionTimer = delayActionTime;
+            delayActionIsExcuted = false;
+        }
         root = (Transform)param[0];
         transform.position = root.position;
 

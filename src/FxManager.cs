@@ -3,6 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// Kind of pooled object.
+/// </summary>
+public enum EntityType
+{
+    Fx
+}
+
+/// <summary>
 /// Creates or reuses pooled effects and keeps a map from loaderId to FxBase so pool pops can be
 /// resolved to components.
 /// </summary>
@@ -106,8 +114,8 @@ public class FxManager : Singleton<FxManager>
     }
 
     /// <summary>
-    /// Releases every loader and empties the map; effects still pooled under these ids cannot be
-    /// resolved afterwards.
+    /// Releases every loader, destroying the effects loaded or pooled under these ids, and empties
+    /// the map, so the next spawn loads afresh.
     /// </summary>
     public void Clear()
     {

@@ -19,6 +19,7 @@ public class FxDamage : FxBase
     /// </summary>
     public override void OnSpawn(params object[] param)
     {
+        isHiding = false;
         lifeTimer = lifeTime;
 
         //parent all ，scale=1  position=0 rotation=0

@@ -17,8 +17,7 @@ public class FxDamageMultiTimes : FxBase
         //parent all ，scale=1  position=0 rotation=0
         MyTools.AddChild_ClearPosRot(this.transform, Singleton<FxManager>.Get().fxRoot);
 
-        // The arrays are only built when delayAction is set, yet OnUpdate reads them on every
-        // frame.
+        // The arrays are only built when delayAction is set, and OnUpdate reads them only then.
         if (delayAction)
         {
 
@@ -75,15 +74,18 @@ public class FxDamageMultiTimes : FxBase
             lifeTimer -= Time.deltaTime;
 
             // Several delays may expire in the same frame, and each one calls onDelay.
-            for (int i = 0; i < delayActionTimeArray.Length; i++)
+            if (delayAction)
             {
-                if (!delayActionIsExcutedArray[i])
+                for (int i = 0; i < delayActionTimeArray.Length; i++)
                 {
-                    delayActionTimerArray[i] -= Time.deltaTime;
-                    if (delayActionTimerArray[i] <= 0)
+                    if (!delayActionIsExcutedArray[i])
                     {
-                        delayActionIsExcutedArray[i] = true;
-                        onDelay?.Invoke();
+                        delayActionTimerArray[i] -= Time.deltaTime;
+                        if (delayActionTimerArray[i] <= 0)
+                        {
+                            delayActionIsExcutedArray[i] = true;
+                            onDelay?.Invoke();
+                        }
                     }
                 }
             }

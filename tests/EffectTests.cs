@@ -240,6 +240,16 @@ public class EffectTests : SceneTest
         Assert.True(particles.emission.enabled);
         Host.Run(0.3f);
         Assert.Equal(3, delays);
+
+        FxDamageMultiTimes plainPrefab = Prefab<FxDamageMultiTimes>("Fx/MultiPlain");
+        plainPrefab.lifeTime = 0.5f;
+        plainPrefab.delayActionTimeArray = new[] { 0.2f };
+        FxBase plain = Fx.SpawnFx("MultiPlain", DamageMode.DamageMode_Still);
+        int plainDelays = 0;
+        plain.onDelay = () => plainDelays++;
+        Host.Run(0.7f);
+        Assert.False(plain.gameObject.activeSelf);
+        Assert.Equal(0, plainDelays);
     }
 
     [Fact]

@@ -233,7 +233,7 @@ public class WarShip : MonoBehaviour
                 fxList.Add(Singleton<FxManager>.Get().SpawnFx(SingletonMonoBehaviour<GameManager>.Get().DamageFx, meshRenderers[partIndex[i]].transform));
             }
             curPartHp[partIndex[i]] -= partDamage;
-            float partRatio = (float)curPartHp[partIndex[i]] / (float)maxPartHp[partIndex[i]];
+            float partRatio = (float)curPartHp[partIndex[i]] / maxPartHp[partIndex[i]];
 
 
             takeDamageCoroutine[partIndex[i]] = true;
@@ -263,7 +263,7 @@ public class WarShip : MonoBehaviour
             };
         }
 
-        totalHpRatio = (float) curHp / (float) maxHp;
+        totalHpRatio = (float) curHp / maxHp;
         Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateWarShipHp, totalHpRatio);
         // The hit point is stored for the struck part only, even for area damage.
         materialPropertyBlocks[part].SetVector("_DamagePointOffest", hitPoint);

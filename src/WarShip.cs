@@ -144,7 +144,7 @@ public class WarShip : MonoBehaviour
         explosionTimer = new float[meshRenderers.Length];
 
         root.DOLocalMoveY(-0.5f, 2).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
-        root.DOLocalRotate(Vector3.forward * -1, 4, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+        root.DOLocalRotate(Vector3.back, 4, RotateMode.FastBeyond360).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
     }
 
     
